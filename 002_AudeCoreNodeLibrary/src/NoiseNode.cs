@@ -1,3 +1,4 @@
+using System;
 using Aude.Framework;
 using Aude.Framework.Extensions;
 using Aude.Framework.Models.Implementations;
@@ -7,6 +8,8 @@ namespace Aude.CoreNodeLibrary
 {
     public class NoiseNode : Node
     {
+        private readonly Random random = new Random();
+
         public float Amplitude { get; set; }
 
         public int Harmonics { get; set; }

@@ -1,6 +1,6 @@
 using Prism.Unity;
 using Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using Aude.CoreApplication.Interface.Events;
 

@@ -379,7 +379,7 @@ namespace Aude.CoreApplication.Interface.ViewModels
         /// </summary>
         private void OpenIoDialog()
         {
-            new FileDialog().ShowDialog();
+            new Interface.Views.FileDialog.FileDialog().ShowDialog();
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using Aude.CoreApplication.Interface.Events;
 using Aude.CoreApplication.Interface.Interfaces;
 using Aude.Framework.Models.Interfaces;
 using Aude.Playback;
-using Aude.Playback.Helpers;
 using Microsoft.Win32;
 using Prism.Events;
 using System;

@@ -1,3 +1,4 @@
+using Aude.Framework.Metadata;
 using Aude.Framework.Models.Implementations;
 using Aude.Framework.Models.Interfaces;
 
@@ -5,6 +6,7 @@ namespace Aude.CoreNodeLibrary
 {
     public class FlatFilter : Node
     {
+        [EditableScalar(0, 1)]
         public float Amplitude { get; set; }
 
         public override float Invoke(IReadOnlyNote note, ITimeSignature time, ulong sample)

@@ -1,6 +1,7 @@
 using System;
 using Aude.Framework;
 using Aude.Framework.Extensions;
+using Aude.Framework.Metadata;
 using Aude.Framework.Models.Implementations;
 using Aude.Framework.Models.Interfaces;
 
@@ -10,10 +11,13 @@ namespace Aude.CoreNodeLibrary
     {
         private readonly Random random = new Random();
 
+        [EditableScalar(0, 1)]
         public float Amplitude { get; set; }
 
+        [EditableQuantifier(0, 8)]
         public int Harmonics { get; set; }
 
+        [EditableScalar(0, 1)]
         public float Scaling { get; set; }
 
         public override float Invoke(IReadOnlyNote note, ITimeSignature time, ulong sample)

@@ -1,5 +1,6 @@
 using System;
 using Aude.Framework.Extensions;
+using Aude.Framework.Metadata;
 using Aude.Framework.Models.Implementations;
 using Aude.Framework.Models.Interfaces;
 
@@ -7,8 +8,10 @@ namespace Aude.CoreNodeLibrary
 {
     public class SquarewaveNode : Node
     {
+        [EditableScalar(0, 1)]
         public float Amplitude { get; set; }
 
+        [EditableQuantifier(-3, 3)]
         public int Harmonic { get; set; }
 
         public override float Invoke(IReadOnlyNote note, ITimeSignature time, ulong sample)

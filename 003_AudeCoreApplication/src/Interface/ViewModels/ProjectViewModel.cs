@@ -236,6 +236,17 @@ namespace Aude.CoreApplication.Interface.ViewModels
             // Instantiate Instruments
             Instruments = App.ViewModels.CreateNew<InstrumentsViewModel>();
 
+            // Lists an instrument that the list did not add itself, such as one loaded with a project.
+            NewInstrumentEvent = id =>
+            {
+                if (Instruments.Instruments.All(instrument => instrument.Id != id))
+                {
+                    var selector = App.ViewModels.CreateNew<InstrumentSelectorViewModel>();
+                    selector.Id = id;
+                    Instruments.Instruments.Add(selector);
+                }
+            };
+
             // Playback module
             playbackModule = new PlaybackModule();
 
@@ -397,6 +408,8 @@ namespace Aude.CoreApplication.Interface.ViewModels
             Editors.Add("InstrumentEditorViewModel", new Dictionary<Guid, ViewModel>());
             Editors.Add("TrackEditorViewModel", new Dictionary<Guid, ViewModel>());
             Editors.Add("WaveformViewModel", new Dictionary<Guid, ViewModel>());
+            // The list is refilled with the loaded instruments through NewInstrumentEvent below.
+            Instruments.Instruments.Clear();
 
             foreach (var instrument in source.Instruments)
             {

@@ -161,7 +161,6 @@ namespace Aude.CoreApplication.Interface.ViewModels.Track
             ITrack toReturn = new Framework.Models.Implementations.Track();
             toReturn.Notes = Notes.Select(noteVm => noteVm.Save()).ToList();
             toReturn.Id = this.Id;
-            Track = toReturn;
             return toReturn;
         }
 

@@ -21,7 +21,7 @@ namespace Aude.Tests
         /// 100 samples a beat; a 440 Hz note does not complete whole cycles in a beat, so a wrong
         /// sample offset changes the phase.
         /// </summary>
-        internal static TimeSignature Time() =>
+        private static TimeSignature Time() =>
             new TimeSignature { SampleRate = 300, BeatsPerMinute = 180, Numerator = 4, Denomenator = NoteType.Quarter };
 
         private static InstrumentReader Reader(ITrack track)

@@ -84,8 +84,14 @@ namespace Aude.CoreApplication.Audio
                     if (_currentData.Length == (int)_inputIndex)
                     {
                         _beat++;
-                        // Moves to the next beat. Dequeue throws if the queue empties before
-                        // LastBeat is reached.
+                        // Moves to the next beat. When none is left, the samples written so far
+                        // are returned, and the next call returns 0.
+                        if (_data.Count == 0)
+                        {
+                            _currentData = null;
+                            return i;
+                        }
+
                         _currentData = _data.Dequeue();
                         _inputIndex = 0;
                     }

@@ -57,7 +57,7 @@ namespace Aude.Tests
             Assert.Equal(440 * Math.Pow(2, 3 / 12.0), Pitch.C4.Frequency(), 3);
 
             Assert.Equal(22050ul, new TimeSignature { SampleRate = 44100, BeatsPerMinute = 120 }.SamplesPerBeat());
-            Assert.Equal(new ulong[] { 3, 4, 5 }, At(3, 2).GetBeats());
+            Assert.Equal(new ulong[] { 3, 4 }, At(3, 2).GetBeats());
         }
 
         [Fact]

@@ -157,6 +157,10 @@ namespace Aude.Tests
             Assert.Equal(1, copiedSine.Harmonic);
             Assert.Equal(3, copiedSine.VisualX);
             Assert.Equal(4, copiedSine.VisualY);
+
+            Assert.Same(copiedRoot, copiedSine.Parent);
+            copiedSine.Parent = new FadeIn();
+            Assert.Empty(copiedRoot.Children);
         }
     }
 }

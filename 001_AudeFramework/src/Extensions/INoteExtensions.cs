@@ -16,9 +16,9 @@ namespace Aude.Framework.Extensions
         public static IEnumerable<ulong> GetBeats(this INote note)
         {
             ulong start = note.Start;
-            // The loop includes Start+Duration, so a note at beat 3 with duration 2 yields 3, 4
-            // and 5.
-            while (start <= note.Start + note.Duration)
+            // The loop stops before Start+Duration, so a note at beat 3 with duration 2 yields 3
+            // and 4.
+            while (start < note.Start + note.Duration)
             {
                 yield return start;
                 start++;

@@ -144,9 +144,12 @@ namespace Aude.Framework.Models.Implementations
         /// <returns></returns>
         public INode CopyBase(Node newNode)
         {
-            // Children are deep-copied into a new list. Only the list is set, so the copies'
-            // Parent fields are not assigned here.
-            newNode.Children = Children.Select(n => n.DeepCopy()).ToList();
+            // Children are deep-copied and attached through Parent, so each copy links back to
+            // the new node.
+            foreach (INode child in Children)
+            {
+                child.DeepCopy().Parent = newNode;
+            }
             newNode.VisualX = VisualX;
             newNode.VisualY = VisualY;
             return newNode;

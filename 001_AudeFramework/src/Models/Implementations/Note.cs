@@ -66,8 +66,8 @@ namespace Aude.Framework.Models.Implementations
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            // obj must implement IReadOnlyNote, or the cast throws.
-            return this.Equals((IReadOnlyNote)obj);
+            // Anything that is not an IReadOnlyNote, null included, is not equal.
+            return obj is IReadOnlyNote other && this.Equals(other);
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Aude.Framework.Models.Implementations
             foreach (var note in notes)
             {
                 ulong start = note.Start;
-                while (start <= note.Start + note.Duration)
+                while (start < note.Start + note.Duration)
                 {
                     yield return start;
                     start++;

@@ -30,6 +30,9 @@ namespace Aude.CoreApplication.Audio
 
             IsPlaying = true;
             var player = new TrackBufferPlayer(buffer);
+            // A device left by a playback that ended on its own is released here, since Stop
+            // only runs while IsPlaying is set.
+            wave?.Dispose();
             wave = new WaveOut();
             wave.Init(player);
             // IsPlaying is cleared when output ends on its own, not only when Stop is called.
@@ -96,8 +99,7 @@ namespace Aude.CoreApplication.Audio
                         _inputIndex = 0;
                     }
 
-                    // Writes from index i, so the offset argument is not applied.
-                    buffer[i] = _currentData[_inputIndex];
+                    buffer[offset + i] = _currentData[_inputIndex];
                     _inputIndex++;
                 }
 

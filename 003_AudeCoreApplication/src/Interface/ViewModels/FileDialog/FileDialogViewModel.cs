@@ -11,6 +11,7 @@ using Prism.Events;
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 
 namespace Aude.CoreApplication.Interface.ViewModels.FileDialog
@@ -40,6 +41,8 @@ namespace Aude.CoreApplication.Interface.ViewModels.FileDialog
 
         private void NewProject()
         {
+            // A new project has no file yet, so its first Save asks for one.
+            saveLocation = null;
             events.GetEvent<NewProjectEvent>().Publish();
             Close.Invoke();
         }
@@ -83,14 +86,25 @@ namespace Aude.CoreApplication.Interface.ViewModels.FileDialog
             var options = new OpenFileDialog { CheckFileExists = true, Filter = "Aude Project Files|*.aude" };
             if (options.ShowDialog() != true)
                 return;
-            saveLocation = options.FileName;
 
-            var json = File.ReadAllText(saveLocation);
-            // Every $type in the file is checked before deserializing, because
-            // TypeNameHandling.All would otherwise construct any type the file names.
-            EnsureProjectTypes(json);
-            var settings = new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.All };
-            var loaded = JsonConvert.DeserializeObject<Project>(json, settings);
+            Project loaded;
+            try
+            {
+                var json = File.ReadAllText(options.FileName);
+                // Every $type in the file is checked before deserializing, because
+                // TypeNameHandling.All would otherwise construct any type the file names.
+                EnsureProjectTypes(json);
+                var settings = new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.All };
+                loaded = JsonConvert.DeserializeObject<Project>(json, settings);
+            }
+            catch (Exception e)
+            {
+                // A file that cannot be read or is not a project is reported, and the dialog
+                // stays open with the save path unchanged.
+                MessageBox.Show(e.Message, "Could not open the project");
+                return;
+            }
+            saveLocation = options.FileName;
 
             events.GetEvent<LoadProjectEvent>().Publish(loaded);
             Close.Invoke();

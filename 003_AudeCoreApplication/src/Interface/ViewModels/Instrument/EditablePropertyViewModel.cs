@@ -47,7 +47,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
         private string _value;
         private bool _lastSetSuccess = true;
         /// <summary>
-        /// Forces the first read to come from Get, since _value is still null until the user types.
+        /// Forces the first read to come from Get, which also fills _value for later reads.
         /// </summary>
         private bool _firstGet = true;
 
@@ -62,8 +62,8 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
                 {
                     _firstGet = false;
                     // Only the first read consults Get; later changes of the target property are
-                    // not reflected, and _value stays null until the first set.
-                    return ConvertFrom(Get());
+                    // not reflected.
+                    return _value = ConvertFrom(Get());
                 }
 
                 return _value;

@@ -95,7 +95,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
                     vm = create;
                 }
                 else
-                    return;
+                    continue;
 
                 vm.Name = prop.Name;
                 EditableProperties.Add(vm);

@@ -93,17 +93,25 @@ namespace Aude.CoreApplication.Interface.ViewModels.Track
             });
             TrackEventChannel.GetEvent<NoteRemovedEvent>().Subscribe(note =>
             {
-                // Single throws if no note, or more than one note, saves equal to the removed one.
-                // Duplicate notes at the same spot would hit this.
-                var noteToRemove = Notes.Single(n => n.Save().Equals(note));
+                // Equal notes at the same spot are one note in Track, so it stays there while
+                // another equal note is still shown.
+                var noteToRemove = Notes.First(n => n.Save().Equals(note));
                 Notes.Remove(noteToRemove);
 
-                Track.RemoveNotes(note);
+                if (!Notes.Any(n => n.Save().Equals(note)))
+                {
+                    Track.RemoveNotes(note);
+                }
                 AudioSynchronizationChannel?.GetEvent<BeatsChangedEvent>().Publish(note.GetBeats());
             });
             TrackEventChannel.GetEvent<NoteChangedEvent>().Subscribe(pair =>
             {
                 Track.UpdateNote(pair.OldValue, pair.NewValue);
+                // A note that moves off another equal note leaves that one in Track.
+                if (Notes.Any(n => n.Save().Equals(pair.OldValue)))
+                {
+                    Track.AddNotes(pair.OldValue);
+                }
                 // Both the old and new beats are queued, so the vacated beats and the newly
                 // covered beats are both re-rendered.
                 AudioSynchronizationChannel?.GetEvent<BeatsChangedEvent>().Publish(pair.OldValue.GetBeats().Union(pair.NewValue.GetBeats()));
@@ -139,7 +147,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Track
 
         /// <summary>
         /// The loaded notes get the channel before note.Load, so Load's setter calls publish
-        /// NoteChangedEvent into Track. Track itself is not rebuilt here.
+        /// NoteChangedEvent into Track. Track is then rebuilt from the loaded notes.
         /// </summary>
         public void Load(ITrack source)
         {
@@ -154,6 +162,8 @@ namespace Aude.CoreApplication.Interface.ViewModels.Track
                 note.Load(n);
                 Notes.Add(note);
             }
+
+            Track = Save();
         }
 
         public ITrack Save()

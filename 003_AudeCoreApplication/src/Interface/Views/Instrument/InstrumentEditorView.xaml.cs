@@ -61,10 +61,10 @@ namespace Aude.CoreApplication.Interface.Views.Instrument
         {
             if (!(sender is FrameworkElement)) return;
             String data = args.Data.GetData(typeof(String)) as String;
-            if (data == null) return;
+            // Only text that names a node type is dropped.
+            if (data == null || !dc.nodeTypes.ContainsKey(data)) return;
             Point mousePos = args.GetPosition(this);
             NodeViewModel vm = App.ViewModels.CreateNew<NodeViewModel>();
-            // The dropped text must be a key in nodeTypes, else the lookup throws.
             vm.Node = (INode) Activator.CreateInstance(dc.nodeTypes[data]);
             vm.Name = data;
             vm.Editor = dc;

@@ -109,8 +109,12 @@ namespace Aude.Playback
 
         public float[] GetBeat(ulong beat)
         {
-            // Reads Buffer without bufferMutex and throws if the beat has not been calculated yet.
-            return Buffer[beat];
+            // Reads Buffer under bufferMutex, so a beat being calculated is waited for; throws if
+            // the beat has not been calculated yet.
+            lock (bufferMutex)
+            {
+                return Buffer[beat];
+            }
         }
 
         public void Queue(ulong beat)

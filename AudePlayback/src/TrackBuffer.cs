@@ -46,7 +46,7 @@ namespace Aude.Playback
 
         public bool Complete { get; private set; }
 
-        private object queueMutext = new object();
+        private object queueMutex = new object();
         private readonly HashSet<ulong> _queuedBeats = new HashSet<ulong>();
         private readonly Queue<ulong> _changedBeatQueue = new Queue<ulong>();
         private object bufferMutex = new object();
@@ -60,7 +60,7 @@ namespace Aude.Playback
             _bufferLoopThread.Start();
         }
 
-        private void EnqueueChangedBytes(IEnumerable<ulong> changedBeats)
+        private void EnqueueChangedBeats(IEnumerable<ulong> changedBeats)
         {
             foreach(ulong beat in changedBeats)
             {
@@ -119,7 +119,7 @@ namespace Aude.Playback
 
         public void Queue(ulong beat)
         {
-            lock (queueMutext)
+            lock (queueMutex)
             {
                 // A beat already waiting is not queued twice; it is removed from the set on
                 // dequeue, so it can be queued again while being recalculated.
@@ -135,7 +135,7 @@ namespace Aude.Playback
 
         private bool Dequeue(out ulong beat)
         {
-            lock (queueMutext)
+            lock (queueMutex)
             {
                 if (_changedBeatQueue.Count == 0)
                 {

@@ -224,10 +224,10 @@ namespace Aude.CoreApplication.Interface.ViewModels
                 "TrackEditorViewModel",
                 new Dictionary<Guid, ViewModel>());
 
-            ViewSelectorViewModel waveformViewModel = App.ViewModels.CreateNew<ViewSelectorViewModel>();
-            waveformViewModel.ViewName = "Waveform";
-            waveformViewModel.ViewKey = "WaveformViewModel";
-            ViewSelectors.Add(waveformViewModel);
+            ViewSelectorViewModel waveform = App.ViewModels.CreateNew<ViewSelectorViewModel>();
+            waveform.ViewName = "Waveform";
+            waveform.ViewKey = "WaveformViewModel";
+            ViewSelectors.Add(waveform);
 
             Editors.Add(
                 "WaveformViewModel",

@@ -87,11 +87,11 @@ namespace Aude.Framework.Models.Implementations
         /// <summary>
         /// Adds a child node
         /// </summary>
-        /// <param name="Node"></param>
+        /// <param name="nodes"></param>
         /// <returns></returns>
-        public INode Add(params INode[] Node)
+        public INode Add(params INode[] nodes)
         {
-            foreach (INode node in Node)
+            foreach (INode node in nodes)
             {
                 // Duplicates are not checked; a node added twice is invoked twice and counts twice
                 // in the sum.

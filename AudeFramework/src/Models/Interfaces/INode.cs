@@ -31,9 +31,9 @@ namespace Aude.Framework.Models.Interfaces
         /// <summary>
         /// Adds a child node
         /// </summary>
-        /// <param name="Node"></param>
+        /// <param name="nodes"></param>
         /// <returns></returns>
-        INode Add(params INode[] Node);
+        INode Add(params INode[] nodes);
 
         /// <summary>
         /// Removes a child node

@@ -105,13 +105,13 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
         /// A func that extracts a value of T out of a string with the assistance of an out value to let the WPF
         /// know if it was successful.
         /// </summary>
-        /// <typeparam name="X">The type of the Data to extract.</typeparam>
-        /// <typeparam name="Y">The type of the success indicator bool.</typeparam>
-        /// <typeparam name="T3">The type of the return type.(T)</typeparam>
+        /// <typeparam name="TData">The type of the Data to extract.</typeparam>
+        /// <typeparam name="TSuccess">The type of the success indicator bool.</typeparam>
+        /// <typeparam name="TResult">The type of the return type.(T)</typeparam>
         /// <param name="data">The data to extract from.</param>
         /// <param name="success">Was the conversion successful?</param>
         /// <returns>A typical type bound to the view model.</returns>
-        public delegate T3 ConvertDelegate<X, Y, T3>(X data, out Y success);
+        public delegate TResult ConvertDelegate<TData, TSuccess, TResult>(TData data, out TSuccess success);
 
         /// <summary>
         /// Gets or sets the function to convert the Bindable value to the target value

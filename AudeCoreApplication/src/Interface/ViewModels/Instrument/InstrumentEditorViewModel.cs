@@ -316,7 +316,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
 
             Nodes.Remove(node);
             UpdateGraph();
-            PublishIntrumentChange();
+            PublishInstrumentChange();
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
         /// <summary>
         /// Publish an instrument Change event.
         /// </summary>
-        public void PublishIntrumentChange()
+        public void PublishInstrumentChange()
         {
             // A waveform is redrawn only when a node is selected; the instrument change is
             // published either way.

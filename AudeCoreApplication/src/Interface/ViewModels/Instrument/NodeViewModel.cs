@@ -104,7 +104,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
                 Editor?.UpdateGraph();
                 // Every reparent publishes an instrument change, including each step of a Load or
                 // Remove.
-                Editor?.PublishIntrumentChange();
+                Editor?.PublishInstrumentChange();
                 OnPropertyChanged("Parent");
             }
         }

@@ -63,7 +63,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
                         setter(val);
                         // The change is published after the value is written, so listeners that
                         // rebuild audio read the new value.
-                        nodeVm.Editor?.PublishIntrumentChange();
+                        nodeVm.Editor?.PublishInstrumentChange();
                     };
 
                     create.Get = (Func<float>)prop.GetGetMethod().CreateDelegate(typeof(Func<float>), node);
@@ -87,7 +87,7 @@ namespace Aude.CoreApplication.Interface.ViewModels.Instrument
                     create.Set = val =>
                     {
                         setter(val);
-                        nodeVm.Editor?.PublishIntrumentChange();
+                        nodeVm.Editor?.PublishInstrumentChange();
                     };
 
                     create.Get = (Func<int>)prop.GetGetMethod().CreateDelegate(typeof(Func<int>), node);

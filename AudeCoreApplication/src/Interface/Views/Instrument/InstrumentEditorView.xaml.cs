@@ -130,16 +130,16 @@ namespace Aude.CoreApplication.Interface.Views.Instrument
             for (ulong i = start; i < start + WaveformDisplay.ActualWidth - 10; i++)
             {
                 float sample = node.Invoke(note, timeSignature, i);
-                Rectangle xaml = new Rectangle();
-                xaml.Width = 1;
+                Rectangle bar = new Rectangle();
+                bar.Width = 1;
                 // Bars are scaled by 30 around a baseline at y = 50: positive samples rise above
                 // it, others hang below.
-                xaml.Height = Math.Abs(sample * 30f);
-                Canvas.SetLeft(xaml, (double) (i - start + 5));
-                if (sample > 0) Canvas.SetTop(xaml, 50 - xaml.Height);
-                else Canvas.SetTop(xaml, 50);
-                xaml.Fill = (SolidColorBrush) FindResource("Ct0");
-                WaveformDisplay.Children.Add(xaml);
+                bar.Height = Math.Abs(sample * 30f);
+                Canvas.SetLeft(bar, (double) (i - start + 5));
+                if (sample > 0) Canvas.SetTop(bar, 50 - bar.Height);
+                else Canvas.SetTop(bar, 50);
+                bar.Fill = (SolidColorBrush) FindResource("Ct0");
+                WaveformDisplay.Children.Add(bar);
             }
         }
 

@@ -29,7 +29,7 @@ namespace Aude.Framework
         {
             // An empty track yields 0, since Max throws on an empty sequence. Otherwise the value
             // is the first beat after the last note ends.
-            return source.Notes.Count == 0 ? (ulong)0 :
+            return source.Notes.Count == 0 ? 0 :
                 source.Notes.Max(n => n.Start + n.Duration);
         }
 

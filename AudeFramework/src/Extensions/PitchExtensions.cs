@@ -18,7 +18,7 @@ namespace Aude.Framework.Extensions
         {
             // Key 49 is A4 at 440 Hz. Each key is a semitone, so 12 keys up doubles the frequency,
             // and offset shifts by semitones.
-            return (float)Math.Pow(2.0d, ((((int)(ulong)pitch) - 49 + offset) / 12f)) * 440;
+            return (float)Math.Pow(2.0d, (((int)pitch - 49 + offset) / 12f)) * 440;
         }
     }
 }

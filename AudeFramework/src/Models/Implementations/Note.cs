@@ -78,7 +78,7 @@ namespace Aude.Framework.Models.Implementations
         {
             // Mixes the three fields with separate multipliers. Equal notes always give equal
             // hashes, which HashSet lookups need.
-            return ((int)(this.Start * 2267 ^ (ulong)this.Duration * 2179) ^ (int)(ulong)this.Pitch * 3467);
+            return ((int)(this.Start * 2267 ^ this.Duration * 2179) ^ (int)this.Pitch * 3467);
         }
     }
 }

@@ -30,8 +30,7 @@ namespace Aude.Framework.Models.Implementations
         /// <inheritdoc/>
         public IReadOnlyCollection<INote> Notes
         {
-            // The cast holds because HashSet implements IReadOnlyCollection.
-            get => (IReadOnlyCollection<INote>)this._notes.AsEnumerable();
+            get => this._notes;
             // Assigning copies the items into a new set, so equal notes collapse into one and the
             // caller's collection is not kept.
             set => this._notes = new HashSet<INote>(value);

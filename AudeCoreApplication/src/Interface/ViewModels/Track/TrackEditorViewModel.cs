@@ -140,9 +140,8 @@ namespace Aude.CoreApplication.Interface.ViewModels.Track
 
             //Publish the add event AFTER the note has been added so as to not break
             //  the event chain that subscribes to EventAggregator events on the child note
-            var nVM = note.Save();
             note.TrackEventChannel = TrackEventChannel;
-            TrackEventChannel?.GetEvent<NoteAddedEvent>().Publish(nVM);
+            TrackEventChannel?.GetEvent<NoteAddedEvent>().Publish(note.Save());
         }
 
         /// <summary>

@@ -124,7 +124,7 @@ namespace Aude.CoreApplication.Interface.Views.Instrument
             // Fixed preview settings, so the picture depends only on the node and the scroll
             // offset.
             ITimeSignature timeSignature = new TimeSignature {SampleRate = 48000, Numerator = 4, Denomenator = NoteType.Quarter, BeatsPerMinute = 1};
-            INote note = new Note {Pitch = (Pitch) 49, Duration = 100, Start = 0};
+            INote note = new Note {Pitch = Pitch.A4, Duration = 100, Start = 0};
             // One sample per pixel, starting at the scroll offset and leaving 5 pixels on each
             // side.
             for (ulong i = start; i < start + WaveformDisplay.ActualWidth - 10; i++)
@@ -135,7 +135,7 @@ namespace Aude.CoreApplication.Interface.Views.Instrument
                 // Bars are scaled by 30 around a baseline at y = 50: positive samples rise above
                 // it, others hang below.
                 bar.Height = Math.Abs(sample * 30f);
-                Canvas.SetLeft(bar, (double) (i - start + 5));
+                Canvas.SetLeft(bar, i - start + 5);
                 if (sample > 0) Canvas.SetTop(bar, 50 - bar.Height);
                 else Canvas.SetTop(bar, 50);
                 bar.Fill = (SolidColorBrush) FindResource("Ct0");

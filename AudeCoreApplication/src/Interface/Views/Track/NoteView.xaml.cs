@@ -89,7 +89,7 @@ namespace Aude.CoreApplication.Interface.Views.Track {
             int beat = (int)(position.X - dc.Parent.Scroll) / 20;
             // Rows are 16 pixels high and counted down from 88, so Y 0 gives pitch 88 and Y 32
             // gives 86.
-            var pitch = (Aude.Framework.Enums.Pitch)((3 * 28) + 4 - (int)(position.Y - dc.Parent.VerticalScroll) / 16);
+            var pitch = (Aude.Framework.Enums.Pitch)(88 - (int)(position.Y - dc.Parent.VerticalScroll) / 16);
             return new Tuple<int, Aude.Framework.Enums.Pitch>(
                 beat,
                 pitch
